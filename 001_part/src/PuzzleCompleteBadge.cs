@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class PuzzleCompleteBadge : MonoBehaviour 
+{
+	void Start () 
+	{
+        // The parent's name is the PlayerPrefs key. Only the value "completed" leaves the badge
+        // visible.
+        string put_up = PlayerPrefs.GetString(transform.parent.gameObject.name);
+        if (put_up.Equals("completed"))
+            return;
+        
+
+        // Scaling to zero hides the badge and its children. An unset key also hides it.
+        transform.localScale = Vector3.zero;
+	}
+}

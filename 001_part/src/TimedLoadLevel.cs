@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections;
+
+public class TimedLoadLevel : MonoBehaviour {
+	
+	public string nextLevel;
+	public Transform transition;
+	
+	public float timeUntilLoad;
+	
+	public Transform loadToBlack;
+	public LoadToBlack ltb;
+	
+	void Start () 
+	{
+		// get transition screen prefabs and info
+		loadToBlack = GameObject.Find("LoadToBlack").transform;
+		ltb = loadToBlack.gameObject.GetComponent<LoadToBlack>();
+	}
+	
+	void Update(){
+		// Keeps firing every frame after the delay, starting a new load each frame until the scene
+		// changes.
+		if(Time.timeSinceLevelLoad >= timeUntilLoad){
+			EZSelect();
+		}
+	}
+	
+	IEnumerator ControlEnded (ControlsRegister _cr)
+	{
+		StartCoroutine (ltb.LoadScene (nextLevel));
+		yield return 0;
+	}
+
+	void EZSelect()
+	{
+		StartCoroutine (Activate());		
+	}
+	
+	IEnumerator Activate(){
+		StartCoroutine (ltb.LoadScene (nextLevel));	
+		yield return 0;
+	}
+	
+}
