@@ -101,6 +101,7 @@ public class BackToChests : MonoBehaviour {
                 case "Back":
                     GetLTB();
                     Debug.Log("Clicked BackToChests button");
+                    StartCoroutine(ltb.LoadScene("Chests"));
                     break;
                 default:
                     break;

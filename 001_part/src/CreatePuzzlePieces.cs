@@ -8,11 +8,11 @@ using System.Collections;
 using System.Collections.Generic;
 
 
-using SharpCompress.Archive;
-using SharpCompress.Archive.Tar;
+using SharpCompress.Archives;
+using SharpCompress.Archives.Tar;
 using SharpCompress.Common;
-using SharpCompress.Reader;
-using SharpCompress.Writer;
+using SharpCompress.Readers;
+using SharpCompress.Writers;
 
 /// <summary>
 /// Create Meshes
@@ -198,9 +198,9 @@ public class CreatePuzzlePieces : MonoBehaviour
         // segments or p[2] throws.
         foreach (TarArchiveEntry entry in arc.Entries)
         {
-            string[] p = entry.FilePath.Split('/');
+            string[] p = entry.Key.Split('/');
             if(p[1]==String.Format("{0}x{1}", numPiecesX, numPiecesY) && p[2]==puzzleName)
-                entries.Add(entry.FilePath, entry);
+                entries.Add(entry.Key, entry);
         }
         
         // The texture is created at 480x640, and LoadImage resizes it to whatever image is
@@ -216,7 +216,7 @@ public class CreatePuzzlePieces : MonoBehaviour
             {
                 Debug.Log("WTFBBQ!?! Yes it does!!!");
             }
-            Debug.Log(":=:"+fileEntry.FilePath);
+            Debug.Log(":=:"+fileEntry.Key);
             Stream s = fileEntry.OpenEntryStream();
             byte[] bytes = StreamToArray(s);
             stex.LoadImage(bytes);
@@ -352,7 +352,7 @@ public class CreatePuzzlePieces : MonoBehaviour
                     {
                         Debug.Log("WTFBBQ!?! Yes it does!!!");
                     }
-                    Debug.Log(":=:" + fileEntry.FilePath);
+                    Debug.Log(":=:" + fileEntry.Key);
                     Stream s = fileEntry.OpenEntryStream();
                     byte[] bytes = StreamToArray(s);
                     piecetexture.LoadImage(bytes);
