@@ -108,7 +108,7 @@ public static partial class Host
 		Title title = new GameObject("Title").AddComponent<Title>();
 		title.camera = cam;
 		title.LTBPrefab = LTBPrefab;
-		GameObject screen = Lit(Obj("TitleScreen", 0, -1, 0));
+		GameObject screen = Lit(Box("TitleScreen", 0, -1, 0, null, 20, 25));
 		titlescreenselector selector = screen.AddComponent<titlescreenselector>();
 		selector.withContinue = new Texture2D(4, 4) { name = "withContinue" };
 		selector.withOutContinue = new Texture2D(4, 4) { name = "withOutContinue" };
@@ -129,6 +129,7 @@ public static partial class Host
 		Chests chests = new GameObject("Chests").AddComponent<Chests>();
 		chests.menu = menu.transform;
 		chests.LTBPrefab = LTBPrefab;
+		Box("Background", 0, -1, 0, null, 20, 25);
 		Box("Asian", -4.5f, 0, 5);
 		Box("Caribbean", 0, 0, 5);
 		Box("Mediterranean", 4.5f, 0, 5);

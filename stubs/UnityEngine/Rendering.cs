@@ -122,9 +122,15 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Nothing is drawn: a change of text prints one line.</summary>
 	public class GUIText : Behaviour
 	{
-		public string text = "";
+		string shown = "";
+		public string text
+		{
+			get { return shown; }
+			set { if (value != shown) Debug.Log("GUIText " + name + ": " + value); shown = value; }
+		}
 		public Font font = new Font();
 	}
 
