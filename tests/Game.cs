@@ -2,6 +2,7 @@
 // captured; WWW requests go through a proxy served on 127.0.0.1 that answers every page.
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -81,7 +82,7 @@ public static class Game
 		PlayerPrefs.SetString("Level", puzzle);
 		SoundOn();
 		Application.LoadLevel("New MainPuzzle");
-		Do("wait 1");
+		Do("wait 2");
 	}
 
 	public static GameObject[] Pieces { get { return Player.Named("PuzzlePiece(Clone)"); } }
@@ -94,4 +95,46 @@ public static class Game
 	}
 
 	public static void Place(int n) { DragPiece(n, GameObject.Find("BoardPiece" + n.ToString("000")).transform.position); }
+
+	/// <summary>Writes a white RGBA PNG whose alpha at (x, y) (row 0 at the bottom) is given.</summary>
+	public static void Png(string path, int w, int h, Func<int, int, float> alpha)
+	{
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		MemoryStream raw = new MemoryStream(), z = new MemoryStream();
+		for (int y = h - 1; y >= 0; y--)
+		{
+			raw.WriteByte(0);
+			for (int x = 0; x < w; x++) raw.Write(new byte[] { 255, 255, 255, (byte)Math.Round(alpha(x, y) * 255) }, 0, 4);
+		}
+		using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Fastest, true)) raw.WriteTo(zs);
+		MemoryStream png = new MemoryStream();
+		png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+		Action<string, byte[]> chunk = (type, data) =>
+		{
+			byte[] t = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+			uint crc = 0xffffffff;
+			foreach (byte b in t)
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xedb88320 & (uint)-(int)(crc & 1));
+			}
+			png.Write(Be((uint)data.Length), 0, 4);
+			png.Write(t, 0, t.Length);
+			png.Write(Be(~crc), 0, 4);
+		};
+		chunk("IHDR", Be((uint)w).Concat(Be((uint)h)).Concat(new byte[] { 8, 6, 0, 0, 0 }).ToArray());
+		chunk("IDAT", z.ToArray());
+		chunk("IEND", new byte[0]);
+		File.WriteAllBytes(path, png.ToArray());
+	}
+
+	static byte[] Be(uint v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
+
+	/// <summary>A new empty working directory for the game (the repo root is set back by Boot).</summary>
+	public static string TempDir()
+	{
+		string d = Path.Combine(Path.GetTempPath(), "jigsaw-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(d);
+		return d;
+	}
 }
