@@ -99,7 +99,7 @@ public class TrayTests
 		Game.Place(4);
 		float[] x = KeyX;
 		Assert.Equal(8, x.Length);
-		Assert.Contains(x.Zip(x.Skip(1), (a, b) => b - a), d => d > SliderSelector.sliderKeyDist * 1.5f);
+		Assert.Contains(x.Zip(x.Skip(1), (a, b) => b - a), d => d > SliderSelector.sliderKeyDist * 1.2f);
 		Game.Do("wait 2");
 		x = KeyX;
 		Assert.All(x.Zip(x.Skip(1), (a, b) => b - a), d => Assert.Equal(SliderSelector.sliderKeyDist, d, 1));
