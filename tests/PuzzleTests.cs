@@ -96,7 +96,7 @@ public class TrayTests
 	public void PiecesEaseIntoTheirTrayPlaces()
 	{
 		Game.Puzzle(3);
-		Game.Place(4);
+		Game.Place(SliderSelector.instance.usedKeys.ElementAt(4).GetComponent<Piece>().pieceNum);
 		float[] x = KeyX;
 		Assert.Equal(8, x.Length);
 		Assert.Contains(x.Zip(x.Skip(1), (a, b) => b - a), d => d > SliderSelector.sliderKeyDist * 1.2f);
