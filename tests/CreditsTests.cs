@@ -7,14 +7,7 @@ public class CreditsTests
 	static void AtCredits(bool save)
 	{
 		Game.Boot();
-		Game.SoundOn();
-		PlayerPrefs.SetString("StoryURL", "http://story.example/");
-		PlayerPrefs.SetString("QuatezoURL", "http://second.example/");
-		PlayerPrefs.SetString("Selector", "Mediterranean");
-		PlayerPrefs.SetInt("SetPuzzleSizeX", 2);
-		PlayerPrefs.SetInt("SetPuzzleSizeY", 2);
-		PlayerPrefs.SetString("CurrentImage", "MedF1");
-		if (save) PlayerPrefs.SetString("HasSave", "MedF1");
+		Game.Chosen("Mediterranean", "MedF1", save);
 		Game.Do("click SplashScreen");
 		Application.LoadLevel("Credits");
 		Game.Do("wait 0.1");

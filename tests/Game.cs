@@ -72,6 +72,19 @@ public static class Game
 
 	public static void SoundOn() { PlayerPrefs.SetInt("Sound", 1); PlayerPrefs.SetFloat("SoundVol", 1); }
 
+	/// <summary>Sound on, both link URLs set, and a 2x2 puzzle of that theme chosen, with or without a save.</summary>
+	public static void Chosen(string theme, string image, bool save)
+	{
+		SoundOn();
+		PlayerPrefs.SetString("StoryURL", "http://story.example/");
+		PlayerPrefs.SetString("QuatezoURL", "http://second.example/");
+		PlayerPrefs.SetString("Selector", theme);
+		PlayerPrefs.SetInt("SetPuzzleSizeX", 2);
+		PlayerPrefs.SetInt("SetPuzzleSizeY", 2);
+		PlayerPrefs.SetString("CurrentImage", image);
+		if (save) PlayerPrefs.SetString("HasSave", image);
+	}
+
 	/// <summary>Boots straight into a puzzle of that size.</summary>
 	public static void Puzzle(int size, string puzzle = "AsiF1")
 	{

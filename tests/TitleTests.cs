@@ -6,14 +6,8 @@ public class TitleTests
 	static void AtTitle(bool save)
 	{
 		Game.Boot();
-		Game.SoundOn();
-		PlayerPrefs.SetString("StoryURL", "http://story.example/");
-		PlayerPrefs.SetString("QuatezoURL", "http://second.example/");
-		PlayerPrefs.SetString("Selector", "Caribbean");
-		PlayerPrefs.SetInt("SetPuzzleSizeX", 2);
-		PlayerPrefs.SetInt("SetPuzzleSizeY", 2);
-		PlayerPrefs.SetString("CurrentImage", "CarF1");
-		if (save) { PlayerPrefs.SetString("HasSave", "CarF1"); PlayerPrefs.SetString("Pos_0", "(1.0, 2.0, 3.0)"); }
+		Game.Chosen("Caribbean", "CarF1", save);
+		if (save) PlayerPrefs.SetString("Pos_0", "(1.0, 2.0, 3.0)");
 		Game.Do("click SplashScreen");
 	}
 
