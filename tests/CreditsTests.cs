@@ -84,11 +84,7 @@ public class CreditsTests
 	public void TheCodeIsFetchedWithAllThirtyCompletedOrCheating()
 	{
 		AtCredits(false);
-		PlayerPrefs.SetString("AsiF1", "completed");
-		PlayerPrefs.SetString("MedM5", "completed");
-		Game.Do("click GetCode");
-		Assert.Equal("2 of 30 puzzles completed.", Text("CodeText"));
-		Assert.Equal("All puzzles not complete.", Text("CodeTitle"));
+		Assert.Equal("0 of 30 puzzles completed.", Text("CodeText"));
 		PlayerPrefs.SetInt("isCheating", 1);
 		Game.Do("click GetCode");
 		Assert.Equal("waiting on web", Text("CodeText"));
@@ -96,6 +92,11 @@ public class CreditsTests
 		Assert.Equal("12,345.67", Text("CodeText"));
 		Assert.Equal("Your code is:", Text("CodeTitle"));
 		PlayerPrefs.SetInt("isCheating", 0);
+		PlayerPrefs.SetString("AsiF1", "completed");
+		PlayerPrefs.SetString("MedM5", "completed");
+		Game.Do("click GetCode");
+		Assert.Equal("2 of 30 puzzles completed.", Text("CodeText"));
+		Assert.Equal("All puzzles not complete.", Text("CodeTitle"));
 		foreach (string theme in new[] { "Asi", "Car", "Med" })
 			for (int n = 1; n <= 5; n++) { PlayerPrefs.SetString(theme + "F" + n, "completed"); PlayerPrefs.SetString(theme + "M" + n, "completed"); }
 		Application.LoadLevel("Credits");
