@@ -254,7 +254,6 @@ namespace UnityEngine
 			if (value != null) value.children.Add(this);
 		}
 		public Transform root { get { return parentT == null ? this : parentT.root; } }
-		public int childCount { get { return children.Count; } }
 
 		/// <summary>This transform and every transform under it.</summary>
 		internal IEnumerable<Transform> All()

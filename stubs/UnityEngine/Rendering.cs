@@ -114,7 +114,6 @@ namespace UnityEngine
 	{
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public bool HitTest(Vector3 p) { return HitTest(p, null); }
 		public bool HitTest(Vector3 p, Camera camera)
 		{
 			Vector3 c = transform.position, s = transform.localScale;
