@@ -74,21 +74,24 @@ public class TrayTests
 		Assert.False(SliderSelector.instance.sliding);
 	}
 
+	/// <summary>A press on the tray between its first two pieces.</summary>
+	static string PressTray() { return "press " + At((KeyX[0] + KeyX[1]) / 2, -28); }
+
 	[Fact]
 	public void ADragSlidesTheTrayWhichCoastsAndStaysAroundTheCentre()
 	{
 		Game.Puzzle(3);
-		float before = Tray.position.x;
-		Game.Do("press " + At(-20, -28), "drag " + At(-40, -28));
+		float before = Tray.position.x, x = (KeyX[0] + KeyX[1]) / 2;
+		Game.Do(PressTray(), "drag " + At(x - 20, -28));
 		Assert.Equal(before - 20, Tray.position.x, 1);
-		Game.Do("release " + At(-45, -28));
+		Game.Do("release " + At(x - 25, -28));
 		Assert.True(SliderSelector.instance.sliding);
 		Game.Do("wait 1");
 		Assert.False(SliderSelector.instance.sliding);
 		Assert.True(Tray.position.x < before - 25.2f);
-		Game.Do("press " + At(-20, -28), "drag " + At(-400, -28), "release", "wait 1");
+		Game.Do(PressTray(), "drag " + At(-400, -28), "release", "wait 1");
 		Assert.True(KeyX.First() <= 0.01f && KeyX.Last() >= 0);
-		Game.Do("press " + At(-20, -28), "drag " + At(300, -28), "release", "wait 1");
+		Game.Do(PressTray(), "drag " + At(300, -28), "release", "wait 1");
 		Assert.True(KeyX.First() <= 0.01f && KeyX.Last() >= 0);
 	}
 
