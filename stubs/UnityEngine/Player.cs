@@ -66,7 +66,7 @@ namespace UnityEngine
 			Application.loadedLevelName = scene;
 			Time.levelLoadTime = Time.time;
 			Debug.Log("Loaded level " + scene);
-			foreach (GameObject go in objects.ToList()) AwakeTree(go);
+			foreach (GameObject go in objects.Where(o => o.transform.parent == null).ToList()) AwakeTree(go);
 			op.isDone = true;
 		}
 
@@ -109,7 +109,7 @@ namespace UnityEngine
 			frame++;
 			Time.Advance();
 			Input.NewFrame();
-			foreach (GameObject go in objects.ToList()) if (go.activeInHierarchy) AwakeTree(go);
+			foreach (GameObject go in objects.Where(o => o.transform.parent == null).ToList()) AwakeTree(go);
 			foreach (MonoBehaviour b in Live())
 				if (b.enabled && !b.started && !b.destroyed)
 				{
