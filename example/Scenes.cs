@@ -7,6 +7,8 @@ public static partial class Host
 {
 	static readonly string[] Sounds = { "confirm", "miss", "zoom", "click", "complete", "slide", "release", "lock", "close", "chest" };
 	static GameObject LTBPrefab;
+	// Material assets shared by the Selection buttons and the puzzle scene.
+	static readonly Material matF = new Material(), matE = new Material();
 
 	static void Register()
 	{
@@ -161,8 +163,8 @@ public static partial class Host
 					ButtonSelectPuzzle select = button.AddComponent<ButtonSelectPuzzle>();
 					select.puzzleName = name;
 					select.nextLevel = "Size";
-					select.matF = new Material();
-					select.matE = new Material();
+					select.matF = matF;
+					select.matE = matE;
 					UIButton control = n == 5 ? button.AddComponent<UIListItem>() : kind == "F" ? button.AddComponent<UIButton>() : button.AddComponent<UIButton2>();
 					control.scriptWithMethodToInvoke = select;
 					control.methodToInvoke = "EZSelect";
@@ -283,7 +285,7 @@ public static partial class Host
 		pieces.boardPiecePrefab = slot;
 		pieces.pieceMaterial = new Material();
 		pieces.sourceMaterial = new Material();
-		pieces.fullPuzzleMaterial = new Material();
+		pieces.fullPuzzleMaterial = matF;
 
 		PuzzleProgress progress = new GameObject("PuzzleController").AddComponent<PuzzleProgress>();
 		progress.board = board.transform;
@@ -322,11 +324,13 @@ public static partial class Host
 		Box("MenuOpen", -30, -30, 45, null, 8, 6);
 		Box("ZoomOn", 30, -30, 45, null, 8, 6);
 		GameObject preview = Lit(Obj("Preview", 0, -25, 12));
+		preview.renderer.sharedMaterial = matE;
 		controls.preview = preview.AddComponent<FadeTransform>();
 		controls.preview.border = Lit(Obj("PreviewBorder", 0, -25.5f, 12));
 
 		// Pause: an EZ GUI button on a "Pause" collider; the pause menu on the pauseButton object.
 		ControlsRegister register = Controls();
+		register.registerButtonsEnded = false;
 		GameObject pause = Box("Pause", 0, -30, 45, null, 8, 6);
 		pause.tag = "Pause";
 		UIButton pauseControl = pause.AddComponent<UIButton>();

@@ -71,6 +71,18 @@ public class CutTests
 		Assert.Equal(0, piece.GetPixels(3, 3, 1, 1)[0].a);
 		Assert.Equal(1, piece.GetPixels(0, 0, 1, 1)[0].a);
 	}
+
+	[Fact]
+	public void EveryPieceTypeIsCutWithTheShippedMasks()
+	{
+		Player.Reset();
+		AlphaMask mask = new GameObject("Cut").AddComponent<AlphaMask>();
+		for (int type = 0; type < 9; type++)
+		{
+			Texture2D piece = mask.SetMask(Opaque(48, 48), type, new Vector2(32, 32), new Vector2(16, 16), new Vector4(-3, -12, -20, -26));
+			Assert.Contains(piece.GetPixels(), c => c.a == 0);
+		}
+	}
 }
 
 public class MeshTests
@@ -111,6 +123,7 @@ public class MeshTests
 			Assert.Equal(L, m.uv);
 			Assert.Equal(3, Area(L, m.triangles), 4);
 		}
+		Assert.Equal(L.Select(p => new Vector3(p.x, p.y, 0)), go.GetComponent<CutPiece>().createPieceMesh(L).vertices);
 	}
 
 	[Fact]
@@ -127,6 +140,22 @@ public class MeshTests
 		Assert.All(pieces, q => Assert.Equal("Mesher", q.Go.transform.parent.name));
 		Assert.All(pieces, q => Assert.Equal((q.Mesh.vertexCount - 2) * 3, q.Mesh.triangles.Length));
 		Assert.Equal(6 * 4 + 2 * 7 * 3, pieces.Sum(q => q.Mesh.vertexCount));
+	}
+
+	[Fact]
+	public void PuzzleMesherTilesTallAndWideBoardsWithoutOverlap()
+	{
+		foreach (int[] size in new[] { new[] { 4, 2 }, new[] { 2, 4 } })
+		{
+			Player.Reset();
+			puzzleMesher mesher = new GameObject("Mesher").AddComponent<puzzleMesher>();
+			mesher.rows = size[0];
+			mesher.columns = size[1];
+			mesher.edgeTemplate = new[] { new Vector2(0.3f, 0), new Vector2(0.5f, 0.2f), new Vector2(0.7f, 0) };
+			Player.Frame();
+			Mesh[] meshes = Player.Named("Quad").Select(q => q.GetComponent<MeshFilter>().mesh).ToArray();
+			Assert.Equal(1, meshes.Sum(m => Area(m.vertices.Select(v => new Vector2(v.x, v.y)).ToArray(), m.triangles)), 4);
+		}
 	}
 
 	class Quad

@@ -120,6 +120,7 @@ public class PlaceTests
 		GameObject piece = Game.Pieces[1];
 		Game.Place(1);
 		Assert.Contains("PlayOneShot lock", Game.Log);
+		Assert.DoesNotContain("PlayOneShot miss", Game.Log);
 		Assert.Equal(new Vector3(12, -45.5f, 24), piece.transform.position);
 		Assert.Null(piece.GetComponent<Collider>());
 		Assert.Equal(new[] { false, true, false, false }, Progress.boardPieces);

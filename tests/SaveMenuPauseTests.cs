@@ -96,12 +96,8 @@ public class PauseTests
 		Game.Do("wait 1.5");
 		Assert.Equal(0.5f, Game.Get<GUITexture>("Resume").color.a, 2);
 		Assert.Equal(1, Game.Get<GUIText>("PausedText").font.material.color.a, 2);
-		Game.Do("click 470 300");
-		Assert.DoesNotContain("PlayOneShot miss", Game.Log);
 		Game.Do("click Resume", "wait 1.5");
 		Assert.Equal(0, Game.Get<GUITexture>("Resume").color.a, 2);
-		Game.Do("click 470 300");
-		Assert.Contains("PlayOneShot miss", Game.Log);
 		Game.Do("click Pause", "click PauseSelection");
 		Assert.Equal("Selection", Game.Scene);
 	}

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -29,16 +28,18 @@ public class SelectionTests
 		Assert.True(Control("CarF1").controlIsEnabled && Control("CarF2").controlIsEnabled);
 		Assert.True(Control("CarM2").controlIsEnabled && Control("CarF5").controlIsEnabled);
 		Assert.False(Control("CarM1").controlIsEnabled || Control("CarF3").controlIsEnabled || Control("CarM5").controlIsEnabled);
-		string art = Game.TempDir();
-		Game.Png(Path.Combine(art, "Data", "Resources", "0x0", "CarF2", "full.png"), 4, 4, (x, y) => 1);
-		Directory.SetCurrentDirectory(art);
+		PlayerPrefs.SetInt("SetPuzzleSizeX", 2);
+		PlayerPrefs.SetInt("SetPuzzleSizeY", 2);
 		ButtonSelectPuzzle select = Game.Get<ButtonSelectPuzzle>("CarF2");
 		Game.Do("click CarF2");
-		Assert.Equal(4, select.matF.mainTexture.width);
-		Assert.Equal(4, select.matE.mainTexture.width);
+		Assert.Equal(480, select.matF.mainTexture.width);
+		Assert.Equal("/2x2/CarF2/full", select.matE.mainTexture.name);
 		Assert.Equal("CarF2", PlayerPrefs.GetString("CurrentImage"));
 		Assert.Equal("CarF2", PlayerPrefs.GetString("Level"));
 		Assert.Equal("Size", Game.Scene);
+		Game.Do("wait 0.1", "click 2x2", "wait 0.5");
+		Assert.Contains("/2x2/CarF2/full", Game.Log);
+		Assert.Same(select.matE.mainTexture, Game.Get<MeshRenderer>("Preview").material.mainTexture);
 	}
 
 	[Fact]

@@ -485,7 +485,7 @@ public class CreatePuzzlePieces : MonoBehaviour
                     } else {
                         pos = templates[t].node[index].position;
                     }
-                    pos = new Vector2((lefthflipped?-pos.y:pos.y) * (1f / numPiecesY), pos.x * (1f / numPiecesX));
+                    pos = new Vector2((lefthflipped?-pos.y:pos.y) * (1f / numPiecesX), pos.x * (1f / numPiecesY));
                     pos += corners[i, j];
                     edges[i, j].vertEdges[index] = pos;
                 }

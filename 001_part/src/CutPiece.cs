@@ -154,7 +154,7 @@ public class CutPiece : MonoBehaviour
 
                     // For vertical edges the template axes are swapped, so the bulge lies along x
                     // and the run along y.
-                    vect = new Vector2((horzFlip ? -vect.y : vect.y) * (1f / numPiecesY), vect.x * (1f / numPiecesX));
+                    vect = new Vector2((horzFlip ? -vect.y : vect.y) * (1f / numPiecesX), vect.x * (1f / numPiecesY));
                     vect += corners[x, y];
 
                     edges[x, y].vertEdges[i] = vect;
@@ -237,10 +237,9 @@ public class CutPiece : MonoBehaviour
 
         // Create the Vector3 vertices
         Vector3[] vertices = new Vector3[vertices2D.Length];
-        // This loop body is empty, so every vertex stays at the zero vector and only the uv
-        // coordinates hold the outline.
         for (int i = 0; i < vertices.Length; i++)
         {
+            vertices[i] = new Vector3(vertices2D[i].x, vertices2D[i].y, 0);
         }
 
         // Create the mesh

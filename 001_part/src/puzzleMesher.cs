@@ -56,7 +56,7 @@ public class puzzleMesher : MonoBehaviour {
 					newV = edgeTemplate[k];
 					// Vertical edges swap the template's axes so the tab runs along the column
 					// line; the offset sign flips the tab to the other side.
-					newV = new Vector2((flipX ? -newV.y : newV.y) * (1.0f / rows), newV.x * (1.0f / columns));
+					newV = new Vector2((flipX ? -newV.y : newV.y) * (1.0f / columns), newV.x * (1.0f / rows));
 					newV += corners[i,j];
 					newV += new Vector2(Random.Range(-offsetSize, offsetSize),Random.Range(-offsetSizeY,offsetSizeY));
 					edges[i,j].vertEdges[k] = newV;
