@@ -126,16 +126,22 @@ public class MeshTests
 		Assert.Equal(L.Select(p => new Vector3(p.x, p.y, 0)), go.GetComponent<CutPiece>().createPieceMesh(L).vertices);
 	}
 
-	[Fact]
-	public void PuzzleMesherMakesRowsTimesColumnsPieces()
+	/// <summary>The pieces that a puzzleMesher of that size makes on its first frame.</summary>
+	static Quad[] Mesher(int rows, int columns)
 	{
 		Player.Reset();
 		puzzleMesher mesher = new GameObject("Mesher").AddComponent<puzzleMesher>();
-		mesher.rows = 2;
-		mesher.columns = 3;
+		mesher.rows = rows;
+		mesher.columns = columns;
 		mesher.edgeTemplate = new[] { new Vector2(0.3f, 0), new Vector2(0.5f, 0.2f), new Vector2(0.7f, 0) };
 		Player.Frame();
-		Quad[] pieces = Player.Named("Quad").Select(q => new Quad(q)).ToArray();
+		return Player.Named("Quad").Select(q => new Quad(q)).ToArray();
+	}
+
+	[Fact]
+	public void PuzzleMesherMakesRowsTimesColumnsPieces()
+	{
+		Quad[] pieces = Mesher(2, 3);
 		Assert.Equal(6, pieces.Length);
 		Assert.All(pieces, q => Assert.Equal("Mesher", q.Go.transform.parent.name));
 		Assert.All(pieces, q => Assert.Equal((q.Mesh.vertexCount - 2) * 3, q.Mesh.triangles.Length));
@@ -146,16 +152,7 @@ public class MeshTests
 	public void PuzzleMesherTilesTallAndWideBoardsWithoutOverlap()
 	{
 		foreach (int[] size in new[] { new[] { 4, 2 }, new[] { 2, 4 } })
-		{
-			Player.Reset();
-			puzzleMesher mesher = new GameObject("Mesher").AddComponent<puzzleMesher>();
-			mesher.rows = size[0];
-			mesher.columns = size[1];
-			mesher.edgeTemplate = new[] { new Vector2(0.3f, 0), new Vector2(0.5f, 0.2f), new Vector2(0.7f, 0) };
-			Player.Frame();
-			Mesh[] meshes = Player.Named("Quad").Select(q => q.GetComponent<MeshFilter>().mesh).ToArray();
-			Assert.Equal(1, meshes.Sum(m => Area(m.vertices.Select(v => new Vector2(v.x, v.y)).ToArray(), m.triangles)), 4);
-		}
+			Assert.Equal(1, Mesher(size[0], size[1]).Sum(q => Area(q.Mesh.vertices.Select(v => new Vector2(v.x, v.y)).ToArray(), q.Mesh.triangles)), 4);
 	}
 
 	class Quad
