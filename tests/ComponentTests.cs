@@ -126,6 +126,18 @@ public class MeshTests
 		Assert.Equal(L.Select(p => new Vector3(p.x, p.y, 0)), go.GetComponent<CutPiece>().createPieceMesh(L).vertices);
 	}
 
+	[Fact]
+	public void CutPieceCutsABoardWithFewerThanSevenTemplates()
+	{
+		Player.Reset();
+		CutPiece cut = new GameObject("Cutter").AddComponent<CutPiece>();
+		cut.numPiecesX = 2;
+		cut.numPiecesY = 3;
+		cut.templates = new[] { new CutPiece.Template { node = new[] { new CutPiece.Node { position = new Vector2(0.5f, 0.2f) } } } };
+		cut.SendMessage("CreatePuzzle");
+		Assert.Equal(6, Player.Named("Plane").Length);
+	}
+
 	/// <summary>The pieces that a puzzleMesher of that size makes on its first frame.</summary>
 	static Quad[] Mesher(int rows, int columns)
 	{
@@ -248,12 +260,20 @@ public class SaveCallTests
 		piece.transform.position = new Vector3(1.2f, -2, 3.4f);
 		piece.transform.parent = parent.transform;
 		Assert.False(SaveState.HasPiece(piece));
-		SaveState.Save(piece);
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture, comma = (System.Globalization.CultureInfo)culture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try
+		{
+			SaveState.Save(piece);
+			Assert.Equal(new Vector3(1.2f, -2, 3.4f), SaveState.GetPos(piece));
+		}
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 		Assert.True(SaveState.hasSaveState);
 		Assert.Equal("AsiF2", PlayerPrefs.GetString("HasSave"));
 		Assert.True(SaveState.HasPiece(piece));
 		Assert.Equal("PieceParent", SaveState.GetParent(piece));
-		Assert.Equal(new Vector3(1.2f, -2, 3.4f), SaveState.GetPos(piece));
 		piece.transform.position = Vector3.zero;
 		Assert.True(SaveState.Load(piece));
 		Assert.Equal(new Vector3(1.2f, -2, 3.4f), piece.transform.position);

@@ -103,6 +103,12 @@ public class CreditsTests
 		Game.Do("wait 0.1");
 		WaitForTheWeb();
 		Assert.Equal("12,345.67", Text("CodeText"));
+		string page = Game.Page;
+		Game.Page = "<p>moved</p>";
+		Game.Do("click GetCode");
+		WaitForTheWeb();
+		Game.Page = page;
+		Assert.Equal("code not available", Text("CodeText"));
 	}
 
 	[Fact]

@@ -61,22 +61,25 @@ public class FadeTests
 	}
 
 	[Fact]
-	public void FadeGUITextFadesItsFontAfterTheDisappearDelay()
+	public void FadeGUITextFadesItsOwnTextAfterTheDisappearDelay()
 	{
 		GameObject go = Bare("Text");
 		GUIText text = go.AddComponent<GUIText>();
 		FadeGUIText fade = go.AddComponent<FadeGUIText>();
+		GUIText other = new GameObject("Other").AddComponent<GUIText>();
+		other.font = text.font;
 		fade.startDisappear = false;
 		fade.disappearDelay = 1;
 		Player.Frame();
-		Assert.Equal(1, text.font.material.color.a);
+		Assert.Equal(1, text.material.color.a);
 		go.SendMessage("Disappear");
 		Wait(0.9f);
-		Assert.Equal(1, text.font.material.color.a);
+		Assert.Equal(1, text.material.color.a);
 		Wait(0.6f);
-		Assert.Equal(0.5f, text.font.material.color.a, 1);
+		Assert.Equal(0.5f, text.material.color.a, 1);
 		go.SendMessage("DisappearInstant");
-		Assert.Equal(0, text.font.material.color.a);
+		Assert.Equal(0, text.material.color.a);
+		Assert.Equal(1, other.material.color.a);
 	}
 
 	[Fact]

@@ -16,7 +16,7 @@ public static class Game
 {
 	public static readonly string Root = FindRoot();
 	public static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "jigsaw-tests-" + Environment.ProcessId + ".txt");
-	public const string Page = "<span id=\"ref_983582_l\">12,345.67</span>";
+	public static string Page = "<span id=\"ref_983582_l\">12,345.67</span>";
 	static StringWriter log = new StringWriter();
 
 	static Game()

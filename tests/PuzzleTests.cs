@@ -37,6 +37,24 @@ public class BuildTests
 	}
 
 	[Fact]
+	public void PiecesWaitForTheTrayToBeReady()
+	{
+		Game.Boot();
+		PlayerPrefs.SetInt("SetPuzzleSizeX", 2);
+		PlayerPrefs.SetInt("SetPuzzleSizeY", 2);
+		PlayerPrefs.SetString("CurrentImage", "AsiF1");
+		Application.LoadLevel("New MainPuzzle");
+		Player.Frame();
+		SliderSelector tray = SliderSelector.instance;
+		SliderSelector.instance = null;
+		Assert.True(System.Threading.Tasks.Task.Run(() => Game.Do("wait 0.2")).Wait(5000));
+		Assert.Empty(Game.Pieces);
+		SliderSelector.instance = tray;
+		Game.Do("wait 0.2");
+		Assert.Equal(4, Game.Pieces.Length);
+	}
+
+	[Fact]
 	public void LooseFilesAndAStreamingAssetsArchiveAlsoWork()
 	{
 		string loose = Game.TempDir(), streaming = Game.TempDir();
@@ -125,7 +143,7 @@ public class PlaceTests
 		Assert.Null(piece.GetComponent<Collider>());
 		Assert.Equal(new[] { false, true, false, false }, Progress.boardPieces);
 		Assert.Equal("AsiF1", PlayerPrefs.GetString("HasSave"));
-		Assert.Equal("(12.0, -45.5, 24.0)", PlayerPrefs.GetString("Pos_1"));
+		Assert.Equal("(12, -45.5, 24)", PlayerPrefs.GetString("Pos_1"));
 		ParticleEmitter burst = GameObject.Find("BoardPieceLightParticle(Clone)").GetComponent<ParticleEmitter>();
 		Assert.Equal(1, burst.emissions);
 		Assert.Equal(SliderSelector.sliderKeyDist, burst.maxSize);
@@ -142,7 +160,12 @@ public class PlaceTests
 		Game.Puzzle(2);
 		GameObject piece = Game.Pieces[0];
 		Game.Place(1);
+		Vector3 from = piece.transform.position;
 		Game.DragPiece(0, GameObject.Find("BoardPiece003").transform.position);
+		Vector3 dropped = piece.transform.position;
+		Game.Do("wait 0.5");
+		Vector3 slid = piece.transform.position - dropped, dragged = dropped - from;
+		Assert.True(slid.x * dragged.x + slid.z * dragged.z > 0);
 		Assert.Equal("Piece", piece.tag);
 		Assert.True(piece.GetComponent<Piece>().free);
 		Assert.DoesNotContain(piece.transform, SliderSelector.instance.usedKeys);

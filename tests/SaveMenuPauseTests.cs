@@ -95,10 +95,13 @@ public class PauseTests
 		Assert.NotNull(GameObject.Find("PauseMenu"));
 		Game.Do("wait 1.5");
 		Assert.Equal(0.5f, Game.Get<GUITexture>("Resume").color.a, 2);
-		Assert.Equal(1, Game.Get<GUIText>("PausedText").font.material.color.a, 2);
+		Assert.Equal(1, Game.Get<GUIText>("PausedText").material.color.a, 2);
 		Game.Do("click Resume", "wait 1.5");
 		Assert.Equal(0, Game.Get<GUITexture>("Resume").color.a, 2);
-		Game.Do("click Pause", "click PauseSelection");
+		Game.Get<ControlsRegisterPaused>("PauseButton").shroud = null;
+		Game.Do("click Pause", "click Resume", "click Pause", "wait 1.5");
+		Assert.Equal(0.5f, Game.Get<GUITexture>("Resume").color.a, 2);
+		Game.Do("click PauseSelection");
 		Assert.Equal("Selection", Game.Scene);
 	}
 }

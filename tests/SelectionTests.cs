@@ -79,6 +79,14 @@ public class SelectionTests
 		Game.Do("click Back");
 		Assert.Equal("Chests", Game.Scene);
 	}
+
+	[Fact]
+	public void AnUnknownThemeStillShowsOnePanel()
+	{
+		AtSelection("Nordic");
+		Assert.Null(GameObject.Find("Panel A"));
+		Assert.NotNull(GameObject.Find("Panel C"));
+	}
 }
 
 public class SizeTests

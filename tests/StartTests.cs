@@ -15,6 +15,9 @@ public class StartTests
 		Assert.NotNull(GameObject.Find("LoadToBlack"));
 		Assert.NotNull(GameObject.Find("OneShot"));
 		Assert.Single(Player.Named("LoadToBlack"));
+		Game.Ltb.StartCoroutine(Game.Ltb.LoadScene("PC Chests"));
+		Game.Do("wait 0.1");
+		Assert.Equal("Chests", Game.Scene);
 	}
 
 	[Fact]

@@ -50,7 +50,7 @@ public class BackToChests : MonoBehaviour {
             int fingerNum = Input.touchCount;
             // Only exactly one finger counts; with two or more down, neither the tap start nor its
             // end is seen.
-            if (fingerNum == 1)
+            if (!inputBusy && fingerNum == 1)
             {
                 Touch touch = Input.touches[0];
 

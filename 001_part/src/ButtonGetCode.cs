@@ -121,7 +121,8 @@ public class ButtonGetCode : MonoBehaviour {
 	
 	 /// <summary>
 	 /// Fetches the page, then takes the 9 characters that start 14 characters after the marker
-	 /// text. The placeholder text stays up until the download finishes.
+	 /// text. The placeholder text stays up until the download finishes; a failed request or a page
+	 /// without the marker shows that no code is available.
 	 /// </summary>
 	 IEnumerator webGet() {
        	codeTitle.text = "Your code is:";
@@ -132,6 +133,10 @@ public class ButtonGetCode : MonoBehaviour {
         webPage = page.text;
         
         int index = webPage.IndexOf("ref_983582_l");
+        if(page.error != null || index < 0 || webPage.Length < index+23){
+            codeText.text = "code not available";
+            yield break;
+        }
         string final = webPage.Substring(index+14,9);
         
         print(final);

@@ -118,9 +118,7 @@ public class ControlsRegister : MonoBehaviour {
 	
 	void ControlBegan()
     {						
-		// Checks registerButtonsEnded, not registerButtonsBegan, so button Began messages follow
-		// the Ended flag.
-		if(registerButtonsEnded)
+		if(registerButtonsBegan)
 		{
 			foreach(GUITexture b in buttons) 
 			{

@@ -35,9 +35,9 @@ public class ControlsRegisterPaused : MonoBehaviour {
 			// after the first.
 			if (!inputBusy && nextControl >= Time.time){
 				
-				// The mouse path is skipped on the Windows web player; touch is still polled
-				// below.
-				if (Application.platform != RuntimePlatform.WindowsWebPlayer){
+				// The mouse path is skipped on iPhone, where touches are polled below and would
+				// otherwise fire twice.
+				if (Application.platform != RuntimePlatform.IPhonePlayer){
 					if (Input.GetMouseButtonDown(0)){
 						firstPos = Input.mousePosition;
 						inputBusy = true;
@@ -61,7 +61,7 @@ public class ControlsRegisterPaused : MonoBehaviour {
 				}
 			}
 			else if (controlEndedOn){
-				if (Application.platform != RuntimePlatform.WindowsWebPlayer){
+				if (Application.platform != RuntimePlatform.IPhonePlayer){
 					if (Input.GetMouseButtonUp(0)){
 						inputBusy = false;
 						currentPos = Input.mousePosition;
@@ -88,9 +88,7 @@ public class ControlsRegisterPaused : MonoBehaviour {
 	// Adjust control flow depending on results.
 	
 	void ControlBegan(){
-		// The button loop is gated by registerButtonsEnded rather than registerButtonsBegan, so
-		// the Began flag has no effect here.
-		if (registerButtonsEnded){
+		if (registerButtonsBegan){
 			foreach(GUITexture b in buttons){
 				if (b.HitTest(firstPos, Camera.main)){
 					b.SendMessage("ControlBegan", this);
@@ -205,7 +203,9 @@ public class ControlsRegisterPaused : MonoBehaviour {
 					t.SendMessage("Disappear");
 			}
 		}
-		shroud.SendMessage("Disappear");
+		if (shroud != null){
+			shroud.SendMessage("Disappear");
+		}
 		Time.timeScale = 1.0f;
 		activeControls = false;
 		cr.UnpauseGame();

@@ -189,7 +189,7 @@ public class CreatePuzzlePieces : MonoBehaviour
         else
         {
             print("using FileStream");
-            arc = TarArchive.Open(new FileStream("./images.bin", FileMode.Open));
+            arc = TarArchive.Open(new FileStream("./images.bin", FileMode.Open), new ReaderOptions { LeaveStreamOpen = false });
         }
         
         
@@ -219,6 +219,7 @@ public class CreatePuzzlePieces : MonoBehaviour
             Debug.Log(":=:"+fileEntry.Key);
             Stream s = fileEntry.OpenEntryStream();
             byte[] bytes = StreamToArray(s);
+            s.Dispose();
             stex.LoadImage(bytes);
         }
         else
@@ -243,7 +244,9 @@ public class CreatePuzzlePieces : MonoBehaviour
         // The array allocated just before is replaced by the one returned here.
         randomSliderPieces = randomizeSlider.RandomizeSliderPieces(numPiecesX, numPiecesY);
         
+        while (SliderSelector.instance == null) yield return StartCoroutine(wait(0.1f));
         CreateSimplifiedPieces();
+        arc.Dispose();
         // A short pause before play is enabled lets the new pieces settle; this object is then
         // destroyed, so its fields live only during setup.
         yield return new WaitForSeconds(0.25f);
@@ -355,6 +358,7 @@ public class CreatePuzzlePieces : MonoBehaviour
                     Debug.Log(":=:" + fileEntry.Key);
                     Stream s = fileEntry.OpenEntryStream();
                     byte[] bytes = StreamToArray(s);
+                    s.Dispose();
                     piecetexture.LoadImage(bytes);
                 }
                 else
@@ -742,7 +746,7 @@ public class CreatePuzzlePieces : MonoBehaviour
             newPiece.sliderOffset +=new Vector3(0.2f, 0, 0f);
         }
         //right corners
-        if (newPiece.pType == 2  ||  newPiece.pType == 4  ||  newPiece.pType == 8)
+        if (newPiece.pType == 2  ||  newPiece.pType == 5  ||  newPiece.pType == 8)
         {
             newPiece.sliderOffset -=new Vector3(0.2f, 0, 0f);
         }

@@ -91,12 +91,10 @@ public class CutPiece : MonoBehaviour
             {
                 // select the template
                 int id1 = 6;
-                // The Range result is discarded and the template index is always 6, so templates
-                // needs at least 7 entries.
-                UnityEngine.Random.Range(0, templates.Length);
+                id1 = UnityEngine.Random.Range(0, templates.Length);
 
                 int id2 = 6;
-                UnityEngine.Random.Range(0, templates.Length);
+                id2 = UnityEngine.Random.Range(0, templates.Length);
 
                 // generate the horizentale edge from left to right
                 edges[x, y].horzEdges = new Vector2[templates[id1].node.Length];

@@ -63,7 +63,7 @@ public class FadeGUIText : MonoBehaviour {
         if (fadeActive && Time.realtimeSinceStartup > startTime)
         {
             RealDeltaTime();
-            mat = font.material;
+            mat = text.material;
             tcolor = mat.color;
 
             // Alpha changes by topValue/fadeTime per second. For example, with topValue 1 and
@@ -94,8 +94,8 @@ public class FadeGUIText : MonoBehaviour {
                     fadeActive = false;
                 }
             }
-            // Alpha is written to the font's material, not to the GUIText itself.
-            font.material.color = tcolor;
+            // Alpha is written to this text's own material, so other texts with the font keep theirs.
+            mat.color = tcolor;
         }
     }
 	
@@ -109,13 +109,13 @@ public class FadeGUIText : MonoBehaviour {
 	
 	void AppearInstant()
 	{
-        mat = font.material;
+        mat = text.material;
         tcolor = mat.color;
 
         // Shows the text at full alpha, independent of topValue.
         tcolor.a = 1;
 
-        font.material.color = tcolor;
+        mat.color = tcolor;
     }
 	
 	void Disappear () 
@@ -127,11 +127,11 @@ public class FadeGUIText : MonoBehaviour {
 	}
 	void DisappearInstant()
 	{
-        mat = font.material;
+        mat = text.material;
         tcolor = mat.color;
 
         tcolor.a = 0;
 
-        font.material.color = tcolor;
+        mat.color = tcolor;
 	}
 }

@@ -44,7 +44,7 @@ public class FinishDialog : MonoBehaviour {
 		if (activeControls) {
 			if (!inputBusy && nextControl >= Time.time){
 				
-				if (Application.platform != RuntimePlatform.WindowsWebPlayer){
+				if (Application.platform != RuntimePlatform.IPhonePlayer){
 					if (Input.GetMouseButtonDown(0)){
 						firstPos = Input.mousePosition;
 						inputBusy = true;
@@ -62,7 +62,7 @@ public class FinishDialog : MonoBehaviour {
 				}
 			}
 			else if (controlEndedOn){
-				if (Application.platform != RuntimePlatform.WindowsWebPlayer){
+				if (Application.platform != RuntimePlatform.IPhonePlayer){
 					if (Input.GetMouseButtonUp(0)){
 						inputBusy = false;
 						currentPos = Input.mousePosition;

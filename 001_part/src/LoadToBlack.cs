@@ -161,7 +161,7 @@ public class LoadToBlack : MonoBehaviour
 		// Known prefixes are cut from the name, so only the saved platform prefix decides which
 		// scene variant loads.
 		string newLevel = sceneName;
-		if (newLevel.ToLower().Contains("PC"))
+		if (newLevel.ToLower().Contains("pc"))
 		{
 			newLevel = newLevel.Substring(3);
 		}

@@ -159,8 +159,9 @@ public class Piece : MonoBehaviour
 				FinishMove();
 			}
  			int i = Input.touchCount;
- 			// Only a single touch drives the piece; multi-touch is ignored.
- 			if (i > 0 && i < 2) {
+ 			// Only a single touch drives the piece; multi-touch is ignored, as is a touch whose tap
+ 			// the mouse path has already dropped.
+ 			if (targeted && i > 0 && i < 2) {
  				foreach (Touch touch in Input.touches) {
  					if (touch.phase == TouchPhase.Moved) {
  						thisPos = touch.position;
@@ -270,13 +271,14 @@ public class Piece : MonoBehaviour
 		}
 	}
 	void ProcessMove() {
+		posBeforeMove = transform.position;
 		ray = Camera.main.ScreenPointToRay(new Vector3(thisPos.x, thisPos.y,0));
 		if (Physics.Raycast(ray,out hit)) {
 			// While dragged the piece rides at twice the drop lift, above everything on the board.
 			transform.position = new Vector3(hit.point.x,normalheight + highestoffset*2, hit.point.z) + moveOffset;
 		}
-		// Advances the ring index over slidePoints; no entries are written here, so SlideCalc sums
-		// whatever the array holds.
+		// Records this frame's move in x and z in the ring over slidePoints, which SlideCalc sums.
+		slidePoints[slideIndex] = new Vector3(transform.position.x - posBeforeMove.x, 0, transform.position.z - posBeforeMove.z);
 		slideIndex++;
 		if (slideIndex >= slideIMax) {
 			slideIndex = 0;
@@ -300,8 +302,8 @@ public class Piece : MonoBehaviour
 		if (free) {
 			sliding = true;
 			SlideCalc();
-			// Only settles the tray keys when the piece ends up below the tray edge.
-			if(transform.position.z < slider.position.z + slider.localScale.z/2f) {
+			// Only settles the tray keys when the piece ends up in the tray, judged as in CheckAboveSlider.
+			if(isPC ? transform.position.x >= slider.position.x - slider.localScale.x/2f : transform.position.z < slider.position.z + slider.localScale.z/2f) {
 				sliderSelectorScript.SettleFinalExpandedKey();
 			}
 		}

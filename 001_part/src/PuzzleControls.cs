@@ -54,7 +54,7 @@ public class PuzzleControls : MonoBehaviour {
 					ControlBegan();
 				}
 				int touches = Input.touchCount;
-				if (touches > 0 && touches < 2){ // For mobile...
+				if (!inputBusy && touches > 0 && touches < 2){ // For mobile, unless the mouse path took the tap
 					foreach (Touch t in Input.touches){
 						if (t.phase == TouchPhase.Began){
 							inputBusy = true;
@@ -71,7 +71,7 @@ public class PuzzleControls : MonoBehaviour {
 					ControlEnded();
 				}
 				int touches = Input.touchCount;
-				if (touches > 0 && touches < 2){
+				if (inputBusy && touches > 0 && touches < 2){
 					foreach (Touch t in Input.touches){
 						if (t.phase == TouchPhase.Ended){
 							inputBusy = false;

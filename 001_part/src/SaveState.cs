@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class SaveState : MonoBehaviour {
 
@@ -14,9 +15,9 @@ public class SaveState : MonoBehaviour {
 		// The saved value is the current image name, which lets the save be linked to one image.
 		PlayerPrefs.SetString("HasSave", PlayerPrefs.GetString("CurrentImage"));
 		PlayerPrefs.SetString("Parent_" + p.pieceNum.ToString(), p.transform.parent == null ? string.Empty : p.transform.parent.name);
-		// Vector3.ToString writes "(x, y, z)" with rounded components and a culture-dependent
-		// format. GetPos parses that text back.
-		PlayerPrefs.SetString("Pos_" + p.pieceNum.ToString(), p.transform.position.ToString());
+		// Written as "(x, y, z)" in full and in the invariant culture; GetPos parses that text back.
+		Vector3 pos = p.transform.position;
+		PlayerPrefs.SetString("Pos_" + p.pieceNum.ToString(), string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", pos.x, pos.y, pos.z));
 	}
 	
 	public static void DeleteSave(){
@@ -52,7 +53,7 @@ public class SaveState : MonoBehaviour {
 		// leading spaces. An empty or missing entry throws.
 		string[] vals = PlayerPrefs.GetString("Pos_" + p.pieceNum.ToString()).Replace("(", string.Empty).Replace(")", string.Empty).Split(delims);
 		string[] v = vals;
-		return new Vector3(float.Parse(v[0]), float.Parse(v[1]), float.Parse(v[2]));
+		return new Vector3(float.Parse(v[0], CultureInfo.InvariantCulture), float.Parse(v[1], CultureInfo.InvariantCulture), float.Parse(v[2], CultureInfo.InvariantCulture));
 	}
 	
 	public static bool HasPiece(Piece p){

@@ -13,7 +13,7 @@ public class SelectionPanelManager : UIPanelManager
 		if(panels.Length==0)
 			Debug.LogError("WHERE THE FUCK ARE THE PANELS?!?");
 		// Category names map to panel object names. Any unmapped value is searched for as a panel
-		// name as it stands.
+		// name as it stands; with no match the last panel is taken.
 		switch(selection){
 			case "Asian":
 				selection = "Panel A";
@@ -32,7 +32,7 @@ public class SelectionPanelManager : UIPanelManager
 		{ Debug.LogError("No Catagory Selected!!!!");}
 		else{
 			Debug.LogWarning("Checking '"+selection+"' against '"+panels[index].name+"'");
-			while(panels[index].name!=selection && index<panels.Length){
+			while(index<panels.Length-1 && panels[index].name!=selection){
 				index++;
 				Debug.LogWarning("Checking '"+selection+"' against '"+panels[index].name+"'");
 			}

@@ -18,9 +18,8 @@ public class SliderSelector : MonoBehaviour {
     {
         get
         {
-            // The cached array is rebuilt only when the count changes, so a reorder that keeps the
-            // same count returns the stale order.
-            if (_UnusedKeys == null || _UnusedKeys.Length != unusedKeys.Count)
+            // The cached array is rebuilt whenever the list no longer holds the same keys in order.
+            if (_UnusedKeys == null || !System.Linq.Enumerable.SequenceEqual(_UnusedKeys, unusedKeys))
             {
                 _UnusedKeys = new Transform[unusedKeys.Count];
                 unusedKeys.CopyTo(_UnusedKeys, 0);
@@ -37,7 +36,7 @@ public class SliderSelector : MonoBehaviour {
     {
         get
         {
-            if (_UsedKeys == null || _UsedKeys.Length != usedKeys.Count)
+            if (_UsedKeys == null || !System.Linq.Enumerable.SequenceEqual(_UsedKeys, usedKeys))
             {
                 _UsedKeys = new Transform[usedKeys.Count];
                 usedKeys.CopyTo(_UsedKeys, 0);
@@ -120,9 +119,8 @@ public class SliderSelector : MonoBehaviour {
         maxNumSlideKeys = ssX * ssY;
 
         float heightToWorldUnitsRatio = Camera.main.orthographicSize * 2f / Screen.height;
-        // Integer division: with a width of 1000 and 6 columns this gives 166, not 166.67, before
-        // the scaling to world units.
-        sliderKeyDist = Screen.width / ssX * heightToWorldUnitsRatio;
+        // With a width of 1000 and 6 columns this gives 166.67 before the scaling to world units.
+        sliderKeyDist = Screen.width / (float)ssX * heightToWorldUnitsRatio;
 
         if (board != null)
         {
@@ -183,15 +181,15 @@ public class SliderSelector : MonoBehaviour {
         currentExpandingKey = thing;
         if (!isPC)
         {
-            // The walk stops early at a destroyed key (a null Value), inserting before it.
-            while (thing != null && thing.Value != null && thing.Value.position.x < (piece.transform.position.x))
+            // The walk passes over destroyed keys (a null Value), whose position can't be read.
+            while (thing != null && (thing.Value == null || thing.Value.position.x < (piece.transform.position.x)))
             {
                 thing = thing.Next;
             }
         }
         else
         {
-            while (thing != null && thing.Value != null && thing.Value.position.z < (piece.transform.position.z))
+            while (thing != null && (thing.Value == null || thing.Value.position.z < (piece.transform.position.z)))
             {
                 thing = thing.Next;
             }
@@ -232,9 +230,9 @@ public class SliderSelector : MonoBehaviour {
     /// <returns></returns>
     public Transform insertRandomly(Transform piece)
     {
-        // The upper bound is exclusive for ints, so rand is never Count and AddLast is reached
-        // only through the else path; an empty list leaves curNode null and AddBefore throws.
-        int rand = Random.Range(0, usedKeys.Count);
+        // The upper bound is exclusive for ints, so Count + 1 lets rand be Count and the piece go
+        // last.
+        int rand = Random.Range(0, usedKeys.Count + 1);
         if (rand == usedKeys.Count)
         {
             usedKeys.AddLast(piece);

@@ -19,10 +19,10 @@ public class TimedLoadLevel : MonoBehaviour {
 	}
 	
 	void Update(){
-		// Keeps firing every frame after the delay, starting a new load each frame until the scene
-		// changes.
+		// Fires once after the delay; the load goes on while this script is disabled.
 		if(Time.timeSinceLevelLoad >= timeUntilLoad){
 			EZSelect();
+			enabled = false;
 		}
 	}
 	

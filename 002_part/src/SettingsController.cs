@@ -128,7 +128,7 @@ public class SettingsController : MonoBehaviour {
 			//touches[] is the array which contains all the touches each has a state property we are interested in.
 			int fingerCount = Input.touchCount;
 			
-			if (fingerCount == 1){
+			if (inputBusy == false && fingerCount == 1){
 				Touch touch = Input.touches[0];
 				
 				if (touch.phase == TouchPhase.Began){
@@ -150,11 +150,10 @@ public class SettingsController : MonoBehaviour {
 			if (fingerCount == 1){
 				Touch touch = Input.touches[0];
 				
-				// A touch that begins while input is busy is taken as a new press, not a release.
-				if (touch.phase == TouchPhase.Began){
+				if (touch.phase == TouchPhase.Ended){
 					inputBusy = false;
 					secondPos = touch.position;
-					ControlBegan();
+					ControlEnded();
 				}
 			}
 		}

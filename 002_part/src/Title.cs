@@ -36,7 +36,7 @@ public class Title : MonoBehaviour {
 			//touches[] is the array which contains all the touches each has a state property we are interested in.
 			int fingerCount = Input.touchCount;
 			
-			if (fingerCount == 1){
+			if (inputBusy == false && fingerCount == 1){
 				Touch touch = Input.touches[0];
 				
 				if (touch.phase == TouchPhase.Began){
@@ -58,10 +58,10 @@ public class Title : MonoBehaviour {
 			if (fingerCount == 1){
 				Touch touch = Input.touches[0];
 				
-				if (touch.phase == TouchPhase.Began){
+				if (touch.phase == TouchPhase.Ended){
 					inputBusy = false;
 					secondPos = touch.position;
-					ControlBegan();
+					ControlEnded();
 				}
 			}
 		}

@@ -131,6 +131,9 @@ namespace UnityEngine
 			set { if (value != shown) Debug.Log("GUIText " + name + ": " + value); shown = value; }
 		}
 		public Font font = new Font();
+		Material own;
+		/// <summary>This text's own copy of its font's material, made on first use.</summary>
+		public Material material { get { return own ?? (own = new Material(font.material)); } }
 	}
 
 	public class Font : Object
