@@ -127,15 +127,17 @@ public class MeshTests
 	}
 
 	[Fact]
-	public void CutPieceCutsABoardWithFewerThanSevenTemplates()
+	public void CutPieceTilesATallBoardFromFewerThanSevenTemplates()
 	{
 		Player.Reset();
 		CutPiece cut = new GameObject("Cutter").AddComponent<CutPiece>();
 		cut.numPiecesX = 2;
 		cut.numPiecesY = 3;
-		cut.templates = new[] { new CutPiece.Template { node = new[] { new CutPiece.Node { position = new Vector2(0.5f, 0.2f) } } } };
+		cut.templates = new[] { new CutPiece.Template { node = new[] { new CutPiece.Node { position = new Vector2(0.3f, 0.2f) }, new CutPiece.Node { position = new Vector2(0.7f, 0.2f) } } } };
 		cut.SendMessage("CreatePuzzle");
-		Assert.Equal(6, Player.Named("Plane").Length);
+		Mesh[] pieces = Player.Named("Plane").Select(p => p.GetComponent<MeshFilter>().mesh).ToArray();
+		Assert.Equal(6, pieces.Length);
+		Assert.Equal(1, pieces.Sum(m => Area(m.uv, m.triangles)), 4);
 	}
 
 	/// <summary>The pieces that a puzzleMesher of that size makes on its first frame.</summary>
