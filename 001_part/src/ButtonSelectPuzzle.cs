@@ -54,12 +54,10 @@ public class ButtonSelectPuzzle : MonoBehaviour {
 			PlayerPrefs.GetInt("SetPuzzleSizeX"),
 			PlayerPrefs.GetInt("SetPuzzleSizeY"),
 			puzzleName);
-		string mat_name_Z = newName;
-		string mat_name_F = newName;
 		// Both materials receive the same texture. Resources.Load returns null when the path is
 		// missing, which leaves mainTexture null.
-		matE.mainTexture = Resources.Load(mat_name_Z) as Texture2D;
-		matF.mainTexture = Resources.Load(mat_name_F) as Texture2D;
+		matE.mainTexture = Resources.Load(newName) as Texture2D;
+		matF.mainTexture = Resources.Load(newName) as Texture2D;
 		Debug.LogWarning("'"+gameObject.name+"' Setting CurrentImage to '"+puzzleName+"'");
 		PlayerPrefs.SetString ("CurrentImage", puzzleName);
 		// "Level" stores this button's object name, which can differ from puzzleName.

@@ -238,10 +238,8 @@ public class CreatePuzzlePieces : MonoBehaviour
         
         pieces = new Piece[numPiecesX * numPiecesY]; 
         
-        //create ransomized numbers for slider keys
+        //create randomized numbers for slider keys
         randomizeSlider = gameObject.GetComponent<RandomizeSlider>();
-        randomSliderPieces = new int[numPiecesX * numPiecesY];
-        // The array allocated just before is replaced by the one returned here.
         randomSliderPieces = randomizeSlider.RandomizeSliderPieces(numPiecesX, numPiecesY);
         
         while (SliderSelector.instance == null) yield return StartCoroutine(wait(0.1f));
@@ -317,9 +315,8 @@ public class CreatePuzzlePieces : MonoBehaviour
         if (platform == "PC ") size = board.transform.lossyScale.x/480;
         if (platform == "iPad ") size = board.transform.lossyScale.x/648;
         
-        float boardPixels = 72;
-        // One slot's width in world units; it overrides the 72 above.
-        boardPixels = board.transform.lossyScale.x / numPiecesX;
+        // One slot's width in world units.
+        float boardPixels = board.transform.lossyScale.x / numPiecesX;
         
         // If using LOAD
         bool hasSaveState = SaveState.hasSaveState;
@@ -371,13 +368,13 @@ public class CreatePuzzlePieces : MonoBehaviour
                     Debug.LogError("texture is null");
                 }
                 
-                ((Renderer)piece.renderer).material = pieceMaterial;
-                ((Renderer)piece.renderer).material.mainTexture = piecetexture;
+                piece.renderer.material = pieceMaterial;
+                piece.renderer.material.mainTexture = piecetexture;
                 
                 
                 // A world-space size in proportion to the texture makes pieces with wider overlap
                 // tabs come out bigger.
-                piece.localScale = new Vector3(((Texture)piecetexture).width * size, 1, ((Texture)piecetexture).height * size);
+                piece.localScale = new Vector3(piecetexture.width * size, 1, piecetexture.height * size);
                 
                 Piece newPiecescript = (Piece)piece.GetComponent(typeof(Piece));
                 
@@ -758,9 +755,9 @@ public class CreatePuzzlePieces : MonoBehaviour
         mr.material = newPiece.mat;
         
         // Scales in proportion to the full image; the z scale also uses localScale.x.
-        newCompletePiece.localScale = new Vector3(puzzlePiece.localScale.x*(pieceSize.x/((Texture)fullImage).width)
+        newCompletePiece.localScale = new Vector3(puzzlePiece.localScale.x*(pieceSize.x/fullImage.width)
                                                   , newCompletePiece.localScale.y
-                                                  ,puzzlePiece.localScale.x*(pieceSize.y/((Texture)fullImage).height));
+                                                  ,puzzlePiece.localScale.x*(pieceSize.y/fullImage.height));
         
         
         newCompletePiece.parent = newPiece.mySliderKey;

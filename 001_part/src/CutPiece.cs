@@ -90,11 +90,9 @@ public class CutPiece : MonoBehaviour
             for (int y = 0; y < numPiecesY; y++)
             {
                 // select the template
-                int id1 = 6;
-                id1 = UnityEngine.Random.Range(0, templates.Length);
+                int id1 = UnityEngine.Random.Range(0, templates.Length);
 
-                int id2 = 6;
-                id2 = UnityEngine.Random.Range(0, templates.Length);
+                int id2 = UnityEngine.Random.Range(0, templates.Length);
 
                 // generate the horizentale edge from left to right
                 edges[x, y].horzEdges = new Vector2[templates[id1].node.Length];

@@ -112,7 +112,7 @@ public class FadeTransform : MonoBehaviour {
                 }
                 else
                 {
-                    fadeActive = false; ;
+                    fadeActive = false;
 
                 }
             }

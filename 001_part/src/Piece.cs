@@ -115,7 +115,7 @@ public class Piece : MonoBehaviour
     public void CreatePiece(int _pType,Material _sourceMaterial,int _pieceNum, Texture2D _img, Vector2 _size, Vector4 _masks, Vector3 _lockCoords, Transform _lockTransform)
 	{
 		pType = _pType;
-        mat = new Material(_sourceMaterial) as Material;
+        mat = new Material(_sourceMaterial);
         pieceNum = _pieceNum;
         img = _img;
         siz = _size;
@@ -126,7 +126,7 @@ public class Piece : MonoBehaviour
 	}
     public void CreatePiece(Material _sourceMaterial,int _pieceNum, Texture2D _img, Vector2 _size, Vector3 _lockCoords, Transform _lockTransform)
 	{
-        mat = new Material(_sourceMaterial) as Material;
+        mat = new Material(_sourceMaterial);
         pieceNum = _pieceNum;
         img = _img;
         siz = _size;

@@ -6,8 +6,7 @@ public class PuzzleCompleteBadge : MonoBehaviour
 	{
         // The parent's name is the PlayerPrefs key. Only the value "completed" leaves the badge
         // visible.
-        string put_up = PlayerPrefs.GetString(transform.parent.gameObject.name);
-        if (put_up.Equals("completed"))
+        if (PlayerPrefs.GetString(transform.parent.gameObject.name).Equals("completed"))
             return;
         
 

@@ -52,8 +52,7 @@ public class SaveState : MonoBehaviour {
 		// The parentheses are removed and the text is split on commas. float.Parse accepts the
 		// leading spaces. An empty or missing entry throws.
 		string[] vals = PlayerPrefs.GetString("Pos_" + p.pieceNum.ToString()).Replace("(", string.Empty).Replace(")", string.Empty).Split(delims);
-		string[] v = vals;
-		return new Vector3(float.Parse(v[0], CultureInfo.InvariantCulture), float.Parse(v[1], CultureInfo.InvariantCulture), float.Parse(v[2], CultureInfo.InvariantCulture));
+		return new Vector3(float.Parse(vals[0], CultureInfo.InvariantCulture), float.Parse(vals[1], CultureInfo.InvariantCulture), float.Parse(vals[2], CultureInfo.InvariantCulture));
 	}
 	
 	public static bool HasPiece(Piece p){

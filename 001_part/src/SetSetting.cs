@@ -39,7 +39,7 @@ public class SetSetting : MonoBehaviour
 			settingState = true;
 		}
 		
-		settingState = PlayerPrefs.GetInt(settingName) == 1 ? true : false;
+		settingState = PlayerPrefs.GetInt(settingName) == 1;
 		// Uses texture index 1 when the stored state equals this button's ThisState, and index 0
 		// otherwise. buttons needs 2 entries.
 		thisGuiTexture.texture = buttons[settingState == ThisState ? 1 : 0].texture;

@@ -18,7 +18,7 @@ public class ToggleSetting : MonoBehaviour
 			settingState = true;
 		}
 		
-		settingState = PlayerPrefs.GetInt(settingName) == 1 ? true : false;
+		settingState = PlayerPrefs.GetInt(settingName) == 1;
 		guiText.text = string.Format(" Turn {0} {1}", settingName, settingState ? "Off" : "On");
 	}
 	
