@@ -64,21 +64,21 @@ public class CreateAllMasks : MonoBehaviour {
 	}
 
     //send masks to puzzle generator
-    public Vector4[] CreateMasks(int __numPiecesX, int __numPiecesY)
+    public Vector4[] CreateMasks(int numPiecesX, int numPiecesY)
     {
         //get pieces X and Y
-        _numPiecesX = __numPiecesX;
+        _numPiecesX = numPiecesX;
         // Both counts must be at least 1. A zero X count makes the modulo in CreateAPiece throw.
-        _numPiecesY = __numPiecesY;
+        _numPiecesY = numPiecesY;
 
         //new array with size of total pieces
-        allMasks = new Vector4[__numPiecesX * __numPiecesY];
+        allMasks = new Vector4[numPiecesX * numPiecesY];
        
         //set current piece to 0
         currentPiece = 0;
 
         //while we have made less masks than needed lets make more
-        while(currentPiece < (__numPiecesX * __numPiecesY))
+        while(currentPiece < (numPiecesX * numPiecesY))
         {
             //reset values
             redo = false;

@@ -456,8 +456,8 @@ public class CreatePuzzlePieces : MonoBehaviour
                 int t = translateEdge(te);
                 edges[i, j].vertEdges = new Vector2[templates[t].node.Length];
                 
-                bool lefthflipped = isEdgeFlipped(le);
-                bool toppyflipped = isEdgeFlipped(te);
+                bool leftFlipped = isEdgeFlipped(le);
+                bool topFlipped = isEdgeFlipped(te);
                 
                 bool leftRev = isEdgeReversed(le);
                 bool topRev = isEdgeReversed(te);
@@ -473,7 +473,7 @@ public class CreatePuzzlePieces : MonoBehaviour
                     } else {
                         pos = templates[l].node[index].position;
                     }
-                    pos = new Vector2(pos.x * (1f / numPiecesX), (toppyflipped?-pos.y:pos.y) * (1f / numPiecesY));
+                    pos = new Vector2(pos.x * (1f / numPiecesX), (topFlipped?-pos.y:pos.y) * (1f / numPiecesY));
                     pos += corners[i, j];
                     edges[i, j].horzEdges[index] = pos;
                 }
@@ -486,7 +486,7 @@ public class CreatePuzzlePieces : MonoBehaviour
                     } else {
                         pos = templates[t].node[index].position;
                     }
-                    pos = new Vector2((lefthflipped?-pos.y:pos.y) * (1f / numPiecesX), pos.x * (1f / numPiecesY));
+                    pos = new Vector2((leftFlipped?-pos.y:pos.y) * (1f / numPiecesX), pos.x * (1f / numPiecesY));
                     pos += corners[i, j];
                     edges[i, j].vertEdges[index] = pos;
                 }

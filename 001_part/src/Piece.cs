@@ -25,7 +25,7 @@ public class Piece : MonoBehaviour
 	private BoardPieceLight boardPieceLightScript;
 	private PuzzleProgress puzzleProgressScript;
 	private bool shrink; //shrinking?
-	private bool GROW; //growing?
+	private bool grow; //growing?
     private float maxLockDist = 2f;
 	public Vector3 sliderSize;
 	public Vector3 originalSize;
@@ -233,11 +233,11 @@ public class Piece : MonoBehaviour
 		else if (!lastAboveSlider && !aboveSlider) {
 			if (justPickedUp) {
 				shrink = false;
-				GROW = true;
+				grow = true;
 				justPickedUp = false;
 			}
 			else if (justPutDown) {
-				GROW = false;
+				grow = false;
 				shrink = true;
 				justPutDown = false;
 			}

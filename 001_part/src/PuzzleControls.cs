@@ -11,7 +11,7 @@ public class PuzzleControls : MonoBehaviour {
 	Ray ray;
 	RaycastHit hit;
 	Color pix;
-	Piece tempt;
+	Piece pickedPiece;
 	private bool mOpen;
 	
 	public FadeTransform preview;
@@ -102,10 +102,10 @@ public class PuzzleControls : MonoBehaviour {
 				// Every pickup raises the height by 0.001 so the latest piece rests above earlier
 				// ones; after 1000 pickups it is 1 unit above the start of 5.
 				highestPiece = highestPiece + 0.001f;
-				tempt = hit.transform.gameObject.GetComponent<Piece>();
+				pickedPiece = hit.transform.gameObject.GetComponent<Piece>();
 				// The Piece component is enabled before it gets messages, so its own updates run
 				// during the drag.
-				tempt.enabled = true;
+				pickedPiece.enabled = true;
 				hit.transform.gameObject.SendMessage("SetHighest", highestPiece);
 				hit.transform.gameObject.SendMessage("PickUp", hit.point);
 			}

@@ -112,21 +112,21 @@ public class SliderSelector : MonoBehaviour {
         unusedKeys = new LinkedList<Transform>();
         usedKeys = new LinkedList<Transform>();
 
-        int ssX = PlayerPrefs.GetInt("SetPuzzleSizeX");
-        int ssY = PlayerPrefs.GetInt("SetPuzzleSizeY");
+        int sizeX = PlayerPrefs.GetInt("SetPuzzleSizeX");
+        int sizeY = PlayerPrefs.GetInt("SetPuzzleSizeY");
         // Both sizes default to 0 when the preferences are unset, which makes the tray length 0
         // and the sizeX division below throw.
-        maxNumSlideKeys = ssX * ssY;
+        maxNumSlideKeys = sizeX * sizeY;
 
         float heightToWorldUnitsRatio = Camera.main.orthographicSize * 2f / Screen.height;
         // With a width of 1000 and 6 columns this gives 166.67 before the scaling to world units.
-        sliderKeyDist = Screen.width / (float)ssX * heightToWorldUnitsRatio;
+        sliderKeyDist = Screen.width / (float)sizeX * heightToWorldUnitsRatio;
 
         if (board != null)
         {
             // A board overrides the screen-based spacing: one column width times 1.5, taken from
             // the board's world scale.
-            sliderKeyDist = (board.lossyScale.x / ssX) * 1.5f;
+            sliderKeyDist = (board.lossyScale.x / sizeX) * 1.5f;
         }
 
 
@@ -177,42 +177,42 @@ public class SliderSelector : MonoBehaviour {
     {
         currentlyHeldPiece = piece;
 
-        LinkedListNode<Transform> thing = usedKeys.First;
-        currentExpandingKey = thing;
+        LinkedListNode<Transform> key = usedKeys.First;
+        currentExpandingKey = key;
         if (!isPC)
         {
             // The walk passes over destroyed keys (a null Value), whose position can't be read.
-            while (thing != null && (thing.Value == null || thing.Value.position.x < (piece.transform.position.x)))
+            while (key != null && (key.Value == null || key.Value.position.x < (piece.transform.position.x)))
             {
-                thing = thing.Next;
+                key = key.Next;
             }
         }
         else
         {
-            while (thing != null && (thing.Value == null || thing.Value.position.z < (piece.transform.position.z)))
+            while (key != null && (key.Value == null || key.Value.position.z < (piece.transform.position.z)))
             {
-                thing = thing.Next;
+                key = key.Next;
             }
         }
 
         
 
 
-        if (thing == null)
+        if (key == null)
         {
             usedKeys.AddLast(piece);
             currentExpandingKey = usedKeys.Last;
         }
-        else if ((isPC && piece.transform.position.z > thing.Value.position.z) || (!isPC && piece.transform.position.x > thing.Value.position.x))
+        else if ((isPC && piece.transform.position.z > key.Value.position.z) || (!isPC && piece.transform.position.x > key.Value.position.x))
         {
             usedKeys.AddFirst(piece);
             currentExpandingKey = usedKeys.First;
         }
         else
         {
-            usedKeys.AddBefore(thing, piece);
-            // AddBefore puts the piece directly before thing, so thing.Previous is the new node.
-            currentExpandingKey = thing.Previous;
+            usedKeys.AddBefore(key, piece);
+            // AddBefore puts the piece directly before key, so key.Previous is the new node.
+            currentExpandingKey = key.Previous;
         }
 
         smoothExpandOn = true;
