@@ -302,8 +302,8 @@ public class Piece : MonoBehaviour
 		if (free) {
 			sliding = true;
 			SlideCalc();
-			// Only settles the tray keys when the piece ends up in the tray, judged as in CheckAboveSlider.
-			if(isPC ? transform.position.x >= slider.position.x - slider.localScale.x/2f : transform.position.z < slider.position.z + slider.localScale.z/2f) {
+			// Only settles the tray keys when the piece ends up in the tray, as CheckAboveSlider judged it.
+			if(!aboveSlider) {
 				sliderSelectorScript.SettleFinalExpandedKey();
 			}
 		}
